@@ -211,7 +211,7 @@ namespace ToolBox.ViewGen
                     break;
             }
 
-            ElementId viewFamilyTypeId = Collector.GetViewTypeIdFromDocument(DocInfo.Doc, ViewFamily.Section);
+            ElementId viewFamilyTypeId = Collector.GetViewTypeIdFromDocument(DocInfo.Doc, ViewFamily.Detail);
             ViewSection viewSection = ViewSection.CreateDetail(DocInfo.Doc, viewFamilyTypeId, direcBBox);
 
             viewSection.ViewTemplateId = ElementId.InvalidElementId;
