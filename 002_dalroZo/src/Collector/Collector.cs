@@ -107,9 +107,9 @@ namespace dalroZo.Collector
                 Parameter testParam = element.get_Parameter(parameter);
                 if (testParam != null)
                 {
-                    // Parameters that are not id-valued may still return an id here, so a matching
-                    // later entry such as a length can overwrite an earlier level.
-                    if (testParam.AsElementId() != null)
+                    // Parameters that are not id-valued return InvalidElementId here, so a later
+                    // entry such as a length cannot overwrite an earlier level.
+                    if (testParam.AsElementId() != ElementId.InvalidElementId)
                     {
                         hostId = testParam.AsElementId();
                     }
