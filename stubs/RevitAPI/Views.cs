@@ -95,9 +95,9 @@ namespace Autodesk.Revit.DB
         public void ConvertTemporaryHideIsolateToPermanent()
         {
             Document.Edit();
-            List<ElementId> others = new FilteredElementCollector(Document, Id).ToElementIds().Where(id => !isolated.Contains(id)).ToList();
+            List<ElementId> kept = isolated.ToList();
             isolated.Clear();
-            HiddenElements.UnionWith(others);
+            HiddenElements.UnionWith(new FilteredElementCollector(Document, Id).ToElementIds().Where(id => !kept.Contains(id)));
         }
 
         public ICollection<ElementId> GetFilters() => filters.Keys.ToList();

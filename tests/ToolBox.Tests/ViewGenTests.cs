@@ -46,20 +46,22 @@ namespace ToolBox.Tests
         }
 
         [Fact]
-        public void DetailViewIsMadeWithADetailViewType()
+        public void IsolatedDetailViewIsMadeWithADetailViewType()
         {
             MethodInfo create = typeof(ViewGen.ViewGen).GetMethod("CreateDetailView", BindingFlags.NonPublic | BindingFlags.Instance);
             ViewSection view;
             using (Transaction t = new Transaction(model.Doc, "Criar"))
             {
                 t.Start();
-                view = (ViewSection)create.Invoke(new ViewGen.ViewGen(), new object[] { new BoxElement(model.Wall), "Norte", false, false, "Vista Norte - 12" });
+                view = (ViewSection)create.Invoke(new ViewGen.ViewGen(), new object[] { new BoxElement(model.Wall), "Norte", false, true, "Vista Norte - 12" });
                 t.Commit();
             }
 
             Assert.Equal(ViewType.Detail, view.ViewType);
             Assert.Equal("Vista Norte - 12", view.Name);
             Assert.Equal(new XYZ(0, -1, 0).ToString(), view.ViewDirection.ToString());
+            Assert.Equal(new[] { model.Wall.Id }, new FilteredElementCollector(model.Doc, view.Id).ToElementIds());
+            Assert.False(view.IsInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate));
         }
 
         [Fact]
