@@ -34,7 +34,7 @@ namespace RevitHost
             {
                 Console.WriteLine($"  {element.Id,3} {element.Category?.Name ?? "-",-14} {element.GetType().Name,-22} {element.Name}");
             }
-            int lastId = model.Doc.GetElement(new FilteredElementCollector(model.Doc).ToElementIds().Last()).Id.IntegerValue;
+            int lastId = new FilteredElementCollector(model.Doc).ToElementIds().Last().IntegerValue;
             Console.WriteLine("Vista ativa: " + activeView.Name);
 
             UIDocument uiDocument = new UIDocument(model.Doc, activeView);

@@ -16,19 +16,18 @@ namespace ToolBox.Tests
         /// Runs the command on the view as the host does, with the given picks and answers, and
         /// returns what it printed.
         /// </summary>
-        public static string Run(IExternalCommand command, View view, string input, out Result result, out UIDocument uiDocument)
+        public static string Run(IExternalCommand command, View view, string input, out Result result)
         {
             StringWriter output = new StringWriter();
             Console.SetIn(new StringReader(input));
             Console.SetOut(output);
-            uiDocument = new UIDocument(view.Document, view);
-            result = Program.Run(command, uiDocument, out string message);
+            result = Program.Run(command, new UIDocument(view.Document, view), out string message);
             return output + message;
         }
 
         public static Result Run(IExternalCommand command, View view, string input = "")
         {
-            Run(command, view, input, out Result result, out _);
+            Run(command, view, input, out Result result);
             return result;
         }
 

@@ -55,7 +55,7 @@ namespace ToolBox.Tests
         {
             DemoModel model = new DemoModel();
 
-            string output = Host.Run(new LevelVisibility(), model.Plan, "", out Result result, out _);
+            string output = Host.Run(new LevelVisibility(), model.Plan, "", out Result result);
 
             Assert.Equal(Result.Succeeded, result);
             Assert.Contains("Não existem níveis na vista.", output);
@@ -73,7 +73,7 @@ namespace ToolBox.Tests
                 t.Commit();
             }
 
-            string output = Host.Run(new GridVisibility(), model.Plan, "", out _, out _);
+            string output = Host.Run(new GridVisibility(), model.Plan, "", out _);
 
             Assert.False(model.Plan.GetCategoryHidden(GridsCategory));
             Assert.False(model.Grid1.IsHidden(model.Plan));
