@@ -1,6 +1,6 @@
 // Stand-in for Revit, the program that loads ToolBox (see README): opens the demo model, runs the
-// command class named on the command line the way Revit does and prints the result and the state
-// of every view. Picks and dialog answers are read from standard input.
+// command classes named on the command line in turn, the way Revit does, and prints each result and
+// then the state of every view. Picks and dialog answers are read from standard input.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +16,7 @@ namespace RevitHost
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("Uso: RevitHost COMANDO [--view NOME]");
+                Console.Error.WriteLine("Uso: RevitHost COMANDO [COMANDO...] [--view NOME]");
                 return 2;
             }
             DemoModel model = new DemoModel();
@@ -38,22 +38,25 @@ namespace RevitHost
             Console.WriteLine("Vista ativa: " + activeView.Name);
 
             UIDocument uiDocument = new UIDocument(model.Doc, activeView);
-            IExternalCommand command = (IExternalCommand)Activator.CreateInstance(Assembly.Load("ToolBox").GetType(args[0], true));
-            Result result;
-            string message;
-            try
+            foreach (string commandName in args.Where((arg, index) => option < 0 || index < option || index > option + 1))
             {
-                result = Run(command, uiDocument, out message);
-            }
-            catch (Exception e)
-            {
-                // Revit reports an exception that leaves a command as a failure.
-                result = Result.Failed;
-                message = e.GetType().Name + ": " + e.Message;
-            }
+                IExternalCommand command = (IExternalCommand)Activator.CreateInstance(Assembly.Load("ToolBox").GetType(commandName, true));
+                Result result;
+                string message;
+                try
+                {
+                    result = Run(command, uiDocument, out message);
+                }
+                catch (Exception e)
+                {
+                    // Revit reports an exception that leaves a command as a failure.
+                    result = Result.Failed;
+                    message = e.GetType().Name + ": " + e.Message;
+                }
 
-            Console.WriteLine("Resultado: " + result);
-            Console.WriteLine("Mensagem: " + message);
+                Console.WriteLine("Resultado: " + result);
+                Console.WriteLine("Mensagem: " + message);
+            }
             PrintState(uiDocument, lastId);
             return 0;
         }
