@@ -113,12 +113,14 @@ namespace Autodesk.Revit.DB
 
         /// <summary>
         /// What a collector on this view returns: elements with a category, not hidden here
-        /// one by one or by category, not left out by an isolation, view-owned ones only in their
-        /// owner view, and datums only where their curve here crosses the crop box.
+        /// one by one or by category (viewers, here all section marks, also by the Sections
+        /// category), not left out by an isolation, view-owned ones only in their owner view, and
+        /// datums only where their curve here crosses the crop box.
         /// </summary>
         internal bool Shows(Element element)
         {
             if (element.Category == null || element is ElementType || HiddenElements.Contains(element.Id) || hiddenCategories.Contains(element.Category.Id)) return false;
+            if (element.Category.Id == new ElementId(BuiltInCategory.OST_Viewers) && GetCategoryHidden(new ElementId(BuiltInCategory.OST_Sections))) return false;
             if (isolated.Count > 0 && !isolated.Contains(element.Id)) return false;
             if (element.OwnerViewId != ElementId.InvalidElementId) return element.OwnerViewId == Id;
             if (!(element is DatumPlane datum)) return ViewType != ViewType.DrawingSheet;

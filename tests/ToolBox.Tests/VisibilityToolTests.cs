@@ -10,6 +10,7 @@ namespace ToolBox.Tests
     public class VisibilityToolTests
     {
         private static readonly ElementId GridsCategory = new ElementId(BuiltInCategory.OST_Grids);
+        private static readonly ElementId SectionsCategory = new ElementId(BuiltInCategory.OST_Sections);
 
         [Fact]
         public void GridToggleHidesThenShowsAndDisablesTheGridFilter()
@@ -70,13 +71,15 @@ namespace ToolBox.Tests
             {
                 t.Start();
                 model.Plan.SetCategoryHidden(GridsCategory, true);
+                model.Plan.SetCategoryHidden(SectionsCategory, true);
                 t.Commit();
             }
 
-            string output = Host.Run(new GridVisibility(), model.Plan, "", out _);
+            string output = Host.Run(new GridVisibility(), model.Plan, "", out _) + Host.Run(new SectionVisibility(), model.Plan, "", out _);
 
             Assert.False(model.Plan.GetCategoryHidden(GridsCategory));
             Assert.False(model.Grid1.IsHidden(model.Plan));
+            Assert.False(model.Plan.GetCategoryHidden(SectionsCategory) || model.SectionMark.IsHidden(model.Plan));
             Assert.DoesNotContain("Aviso", output);
         }
 
