@@ -123,94 +123,54 @@ namespace Autodesk.Revit.UI
     }
 
     /// <summary>
-    /// The ribbon only records what it is given.
+    /// The ribbon is not drawn here: each call only hands back the item asked for.
     /// </summary>
     public class UIControlledApplication
     {
-        public List<string> Tabs { get; } = new List<string>();
-        public List<RibbonPanel> Panels { get; } = new List<RibbonPanel>();
+        public void CreateRibbonTab(string tabName) { }
 
-        public void CreateRibbonTab(string tabName) => Tabs.Add(tabName);
-
-        public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
-        {
-            Panels.Add(new RibbonPanel(panelName));
-            return Panels.Last();
-        }
+        public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => new RibbonPanel();
     }
 
     public class RibbonPanel
     {
-        internal RibbonPanel(string name) { Name = name; }
+        internal RibbonPanel() { }
 
-        public string Name { get; }
-        public List<RibbonItem> Items { get; } = new List<RibbonItem>();
-
-        public RibbonItem AddItem(RibbonItemData itemData)
-        {
-            Items.Add(itemData is PulldownButtonData ? new PulldownButton(itemData) : (RibbonItem)new PushButton(itemData));
-            return Items.Last();
-        }
+        public RibbonItem AddItem(RibbonItemData itemData) => itemData is PulldownButtonData ? new PulldownButton() : (RibbonItem)new PushButton();
     }
 
-    public abstract class RibbonItemData
-    {
-        protected RibbonItemData(string name) { Name = name; }
-
-        public string Name { get; }
-        public string ToolTip { get; set; }
-    }
+    public abstract class RibbonItemData { }
 
     public abstract class ButtonData : RibbonItemData
     {
-        protected ButtonData(string name, string text) : base(name) { Text = text; }
-
-        public string Text { get; set; }
         public ImageSource Image { get; set; }
         public ImageSource LargeImage { get; set; }
     }
 
     public class PushButtonData : ButtonData
     {
-        public PushButtonData(string name, string text, string assemblyName, string className) : base(name, text)
-        {
-            AssemblyName = assemblyName;
-            ClassName = className;
-        }
+        public PushButtonData(string name, string text, string assemblyName, string className) { }
 
-        public string AssemblyName { get; set; }
-        public string ClassName { get; set; }
         public string AvailabilityClassName { get; set; }
     }
 
     public class PulldownButtonData : ButtonData
     {
-        public PulldownButtonData(string name, string text) : base(name, text) { }
+        public PulldownButtonData(string name, string text) { }
     }
 
-    public abstract class RibbonItem
-    {
-        protected RibbonItem(RibbonItemData data) { Data = data; }
-
-        public RibbonItemData Data { get; }
-    }
+    public abstract class RibbonItem { }
 
     public class PushButton : RibbonItem
     {
-        internal PushButton(RibbonItemData data) : base(data) { }
+        internal PushButton() { }
     }
 
     public class PulldownButton : RibbonItem
     {
-        internal PulldownButton(RibbonItemData data) : base(data) { }
+        internal PulldownButton() { }
 
-        public List<PushButton> Items { get; } = new List<PushButton>();
-
-        public PushButton AddPushButton(PushButtonData buttonData)
-        {
-            Items.Add(new PushButton(buttonData));
-            return Items.Last();
-        }
+        public PushButton AddPushButton(PushButtonData buttonData) => new PushButton();
     }
 }
 
