@@ -49,13 +49,16 @@ namespace ToolBox.Tests
         public void IsolatedDetailViewIsMadeWithADetailViewType()
         {
             MethodInfo create = typeof(ViewGen.ViewGen).GetMethod("CreateDetailView", BindingFlags.NonPublic | BindingFlags.Instance);
-            ViewSection view;
+            ViewSection view, other;
             using (Transaction t = new Transaction(model.Doc, "Criar"))
             {
                 t.Start();
                 view = (ViewSection)create.Invoke(new ViewGen.ViewGen(), new object[] { new BoxElement(model.Wall), "Norte", false, true, "Vista Norte - 12" });
+                other = (ViewSection)create.Invoke(new ViewGen.ViewGen(), new object[] { new BoxElement(model.Wall), "Norte", false, true, "Vista Norte - 1" });
                 t.Commit();
             }
+
+            Assert.Equal("Vista Norte - 1", other.Name);
 
             Assert.Equal(ViewType.Detail, view.ViewType);
             Assert.Equal("Vista Norte - 12", view.Name);

@@ -16,6 +16,13 @@ namespace ToolBox.Tests
         public void GridToggleHidesThenShowsAndDisablesTheGridFilter()
         {
             DemoModel model = new DemoModel();
+            using (Transaction t = new Transaction(model.Doc, "Filtrar"))
+            {
+                // An element that is no parameter filter, as a selection filter is.
+                t.Start();
+                model.Plan.AddFilter(new Element(model.Doc, "Filtro de seleção", null).Id);
+                t.Commit();
+            }
 
             Assert.Equal(Result.Succeeded, Host.Run(new GridVisibility(), model.Plan));
             Assert.True(model.Grid1.IsHidden(model.Plan) && model.GridA.IsHidden(model.Plan) && model.GridB.IsHidden(model.Plan));

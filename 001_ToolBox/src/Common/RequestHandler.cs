@@ -42,9 +42,7 @@ namespace ToolBox.Common
                 case RequestId.CancelSearch:
                     {
                         App.thisApp.CloseSearchWindow();
-                        // Closes the window first, since this throw leaves Execute and the code
-                        // after it never runs.
-                        throw new OperationCanceledException();
+                        break;
                     }
                 case RequestId.CancelCreate:
                     {

@@ -238,11 +238,11 @@ namespace ToolBox.ViewGen
             // Name collisions are only checked among views of the same type.
             List<View> allViews = Collector.GetViewsOfType(DocInfo.Doc, viewType).Select(elem => DocInfo.Doc.GetElement(elem)).Cast<View>().ToList();
 
-            // Matching by Contains also catches longer names that include this one, e.g. "Vista 3D
-            // - 12" within "Vista 3D - 123".
+            // Only the name itself and its numbered copies match, so "Vista 3D - 123" is not taken
+            // for a copy of "Vista 3D - 12".
             List<string> viewNames = allViews
                 .Select(view => view.Name)
-                .Where(name => name.Contains(defaultName))
+                .Where(name => name == defaultName || name.StartsWith(defaultName + " ("))
                 .ToList();
 
             string name;

@@ -11,9 +11,8 @@ namespace ToolBox.GridCrop.Auxiliar
     {
         public static List<View> CollectViews()
         {
-            // Its result is not used, so a sheet without valid views still goes straight to the
-            // pick.
-            AreThereSelectableViews();
+            // A sheet without views of an adjustable type gives an empty list, without the pick.
+            if (!AreThereSelectableViews()) return new List<View>();
 
             List<View> views = SelectViews();
 

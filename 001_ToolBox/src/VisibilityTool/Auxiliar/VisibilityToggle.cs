@@ -139,8 +139,8 @@ namespace ToolBox.VisibilityTool.Auxiliar
         private static List<ParameterFilterElement> GetFiltersInView(View view)
         {
             List<Element> elems = view.GetFilters().Select(id => DocInfo.Doc.GetElement(id)).ToList();
-            // The cast throws if any filter on the view is not a ParameterFilterElement.
-            List<ParameterFilterElement> paramFiltersInView = elems.Cast<ParameterFilterElement>().ToList();
+            // Selection filters have no categories, so only parameter filters are kept.
+            List<ParameterFilterElement> paramFiltersInView = elems.OfType<ParameterFilterElement>().ToList();
 
             return paramFiltersInView;
         }
