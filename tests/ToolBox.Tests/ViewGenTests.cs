@@ -48,23 +48,41 @@ namespace ToolBox.Tests
         [Fact]
         public void IsolatedDetailViewIsMadeWithADetailViewType()
         {
-            MethodInfo create = typeof(ViewGen.ViewGen).GetMethod("CreateDetailView", BindingFlags.NonPublic | BindingFlags.Instance);
-            ViewSection view, other;
-            using (Transaction t = new Transaction(model.Doc, "Criar"))
-            {
-                t.Start();
-                view = (ViewSection)create.Invoke(new ViewGen.ViewGen(), new object[] { new BoxElement(model.Wall), "Norte", false, true, "Vista Norte - 12" });
-                other = (ViewSection)create.Invoke(new ViewGen.ViewGen(), new object[] { new BoxElement(model.Wall), "Norte", false, true, "Vista Norte - 1" });
-                t.Commit();
-            }
-
-            Assert.Equal("Vista Norte - 1", other.Name);
+            ViewSection view = CreateNorthViews("Vista Norte - 12")[0];
 
             Assert.Equal(ViewType.Detail, view.ViewType);
             Assert.Equal("Vista Norte - 12", view.Name);
             Assert.Equal(new XYZ(0, -1, 0).ToString(), view.ViewDirection.ToString());
             Assert.Equal(new[] { model.Wall.Id }, new FilteredElementCollector(model.Doc, view.Id).ToElementIds());
             Assert.False(view.IsInTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate));
+        }
+
+        [Fact]
+        public void ViewNamesCountOnlyTheirOwnNumberedCopies()
+        {
+            List<ViewSection> views = CreateNorthViews("Vista Norte - 12", "Vista Norte - 1", "Vista Norte - 1");
+            Assert.Equal(new[] { "Vista Norte - 12", "Vista Norte - 1", "Vista Norte - 1 (1)" }, views.Select(view => view.Name));
+
+            // Once the base view is deleted, its numbered copy is the one to follow.
+            using (Transaction t = new Transaction(model.Doc, "Apagar"))
+            {
+                t.Start();
+                model.Doc.Delete(new List<ElementId> { views[1].Id });
+                t.Commit();
+            }
+            Assert.Equal("Vista Norte - 1 (2)", CreateNorthViews("Vista Norte - 1")[0].Name);
+        }
+
+        private List<ViewSection> CreateNorthViews(params string[] names)
+        {
+            MethodInfo create = typeof(ViewGen.ViewGen).GetMethod("CreateDetailView", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (Transaction t = new Transaction(model.Doc, "Criar"))
+            {
+                t.Start();
+                List<ViewSection> views = names.Select(name => (ViewSection)create.Invoke(new ViewGen.ViewGen(), new object[] { new BoxElement(model.Wall), "Norte", false, true, name })).ToList();
+                t.Commit();
+                return views;
+            }
         }
 
         [Fact]

@@ -252,9 +252,9 @@ namespace ToolBox.ViewGen
             }
             else
             {
-                if (viewNames.Count == 1)
+                if (viewNames.Count == 1 && viewNames[0] == defaultName)
                 {
-                    // One match means only the base name exists, so numbering starts at (1).
+                    // Only the base name exists, so numbering starts at (1).
                     name = defaultName + " (1)";
                 }
                 else
