@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using System;
 using System.Linq;
 using ToolBox.Standard;
 using ToolBox.ViewGen;
