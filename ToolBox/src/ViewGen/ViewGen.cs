@@ -22,7 +22,7 @@ namespace ToolBox.ViewGen
         public static List<View> CreatedViews;
         public static List<ElementId> ViewsToDelete;
 
-        public Autodesk.Revit.UI.Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {
             DocInfo.Init(commandData);
             Dictionary<string, List<View>> dict = new Dictionary<string, List<View>>();
@@ -39,40 +39,40 @@ namespace ToolBox.ViewGen
                 {
                     tx.Start();
                     dict.Add("Normal", new List<View> {
-                        (View)CreateDetailView(boxElem, "Superior", false, false, "Vista Superior - " + elemIdValue),
-                        (View)CreateDetailView(boxElem, "Norte", false, false, "Vista Norte - " + elemIdValue),
-                        (View)CreateDetailView(boxElem, "Sul", false, false, "Vista Sul - " + elemIdValue),
-                        (View)CreateDetailView(boxElem, "Leste", false, false, "Vista Leste - " + elemIdValue),
-                        (View)CreateDetailView(boxElem, "Oeste", false, false, "Vista Oeste - " + elemIdValue),
-                        (View)Create3DView(boxElem, false, false, "Vista 3D - " + elemIdValue)});
+                        CreateDetailView(boxElem, "Superior", false, false, "Vista Superior - " + elemIdValue),
+                        CreateDetailView(boxElem, "Norte", false, false, "Vista Norte - " + elemIdValue),
+                        CreateDetailView(boxElem, "Sul", false, false, "Vista Sul - " + elemIdValue),
+                        CreateDetailView(boxElem, "Leste", false, false, "Vista Leste - " + elemIdValue),
+                        CreateDetailView(boxElem, "Oeste", false, false, "Vista Oeste - " + elemIdValue),
+                        Create3DView(boxElem, false, false, "Vista 3D - " + elemIdValue)});
 
                     dict.Add("IsolatedNormal", new List<View> {
-                        (View)CreateDetailView(boxElem, "Superior", false, true, "Vista Superior I - " + elemIdValue),
-                        (View)CreateDetailView(boxElem, "Norte", false, true, "Vista Norte I - " + elemIdValue),
-                        (View)CreateDetailView(boxElem, "Sul", false, true, "Vista Sul I - " + elemIdValue),
-                        (View)CreateDetailView(boxElem, "Leste", false, true, "Vista Leste I - " + elemIdValue),
-                        (View)CreateDetailView(boxElem, "Oeste", false, true, "Vista Oeste I - " + elemIdValue),
-                        (View)Create3DView(boxElem, false, true, "Vista 3D I - " + elemIdValue)});
+                        CreateDetailView(boxElem, "Superior", false, true, "Vista Superior I - " + elemIdValue),
+                        CreateDetailView(boxElem, "Norte", false, true, "Vista Norte I - " + elemIdValue),
+                        CreateDetailView(boxElem, "Sul", false, true, "Vista Sul I - " + elemIdValue),
+                        CreateDetailView(boxElem, "Leste", false, true, "Vista Leste I - " + elemIdValue),
+                        CreateDetailView(boxElem, "Oeste", false, true, "Vista Oeste I - " + elemIdValue),
+                        Create3DView(boxElem, false, true, "Vista 3D I - " + elemIdValue)});
 
                     // The rotated sets are made only when the element's own box differs from the
                     // axis-aligned one.
                     if (boxElem.BBox != boxElem.RotatedBBox)
                     {
                         dict.Add("Rotated", new List<View> {
-                            (View)CreateDetailView(boxElem, "Superior", true, false, "Vista Superior R - " + elemIdValue),
-                            (View)CreateDetailView(boxElem, "Norte", true, false, "Vista Norte R - " + elemIdValue),
-                            (View)CreateDetailView(boxElem, "Sul", true, false, "Vista Sul R - " + elemIdValue),
-                            (View)CreateDetailView(boxElem, "Leste", true, false, "Vista Leste R - " + elemIdValue),
-                            (View)CreateDetailView(boxElem, "Oeste", true, false, "Vista Oeste R - " + elemIdValue),
-                            (View)Create3DView(boxElem, true, false, "Vista 3D R - " + elemIdValue)});
+                            CreateDetailView(boxElem, "Superior", true, false, "Vista Superior R - " + elemIdValue),
+                            CreateDetailView(boxElem, "Norte", true, false, "Vista Norte R - " + elemIdValue),
+                            CreateDetailView(boxElem, "Sul", true, false, "Vista Sul R - " + elemIdValue),
+                            CreateDetailView(boxElem, "Leste", true, false, "Vista Leste R - " + elemIdValue),
+                            CreateDetailView(boxElem, "Oeste", true, false, "Vista Oeste R - " + elemIdValue),
+                            Create3DView(boxElem, true, false, "Vista 3D R - " + elemIdValue)});
 
                         dict.Add("IsolatedRotated", new List<View> {
-                            (View)CreateDetailView(boxElem, "Superior", true, true, "Vista Superior RI - " + elemIdValue),
-                            (View)CreateDetailView(boxElem, "Norte", true, true, "Vista Norte RI - " + elemIdValue),
-                            (View)CreateDetailView(boxElem, "Sul", true, true, "Vista Sul RI - " + elemIdValue),
-                            (View)CreateDetailView(boxElem, "Leste", true, true, "Vista Leste RI - " + elemIdValue),
-                            (View)CreateDetailView(boxElem, "Oeste", true, true, "Vista Oeste RI - " + elemIdValue),
-                            (View)Create3DView(boxElem, true, true, "Vista 3D RI - " + elemIdValue)});
+                            CreateDetailView(boxElem, "Superior", true, true, "Vista Superior RI - " + elemIdValue),
+                            CreateDetailView(boxElem, "Norte", true, true, "Vista Norte RI - " + elemIdValue),
+                            CreateDetailView(boxElem, "Sul", true, true, "Vista Sul RI - " + elemIdValue),
+                            CreateDetailView(boxElem, "Leste", true, true, "Vista Leste RI - " + elemIdValue),
+                            CreateDetailView(boxElem, "Oeste", true, true, "Vista Oeste RI - " + elemIdValue),
+                            Create3DView(boxElem, true, true, "Vista 3D RI - " + elemIdValue)});
                     }
 
                     tx.Commit();
@@ -81,21 +81,21 @@ namespace ToolBox.ViewGen
                 // Opened after the commit, so the window only sees views that exist.
                 App.thisApp.ShowViewWindow(dict);
 
-                return Autodesk.Revit.UI.Result.Succeeded;
+                return Result.Succeeded;
             }
             catch (Autodesk.Revit.Exceptions.OperationCanceledException)
             {
-                return Autodesk.Revit.UI.Result.Cancelled;
+                return Result.Cancelled;
             }
             catch (LocationNotFoundException ex)
             {
                 TaskDialog.Show("Erro", ex.Message);
-                return Autodesk.Revit.UI.Result.Failed;
+                return Result.Failed;
             }
             catch (Exception ex)
             {
                 message = ex.Message;
-                return Autodesk.Revit.UI.Result.Failed;
+                return Result.Failed;
             }
         }
 
@@ -108,7 +108,7 @@ namespace ToolBox.ViewGen
 
         private View3D Create3DView(BoxElement boxElem, bool rotateFlag, bool isolateFlag, string defaultViewName)
         {
-            BoundingBoxXYZ bbox = new BoundingBoxXYZ();
+            BoundingBoxXYZ bbox;
 
             if (rotateFlag)
             {

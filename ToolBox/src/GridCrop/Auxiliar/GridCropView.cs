@@ -80,7 +80,7 @@ namespace ToolBox.GridCrop.Auxiliar
         {
             // Only the first view-specific curve is used; a grid with several segments keeps just
             // that one.
-            Curve datumPlaneProjection = grid.GetCurvesInView(DatumExtentType.ViewSpecific, view).ToList().Cast<Curve>().First();
+            Curve datumPlaneProjection = grid.GetCurvesInView(DatumExtentType.ViewSpecific, view).First();
             return datumPlaneProjection;
         }
 
@@ -111,7 +111,7 @@ namespace ToolBox.GridCrop.Auxiliar
 
         private static Curve GetLevelLineInView(Level level, View view)
         {
-            Curve datumPlaneProjection = level.GetCurvesInView(DatumExtentType.ViewSpecific, view).ToList().Cast<Curve>().First();
+            Curve datumPlaneProjection = level.GetCurvesInView(DatumExtentType.ViewSpecific, view).First();
             return datumPlaneProjection;
         }
 

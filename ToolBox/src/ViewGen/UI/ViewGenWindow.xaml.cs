@@ -150,10 +150,9 @@ namespace ToolBox.ViewGen.UI
             // released, not just detached.
             foreach (var child in ModelPreview.Children)
             {
-                if (child is PreviewControl)
+                if (child is PreviewControl previewControl)
                 {
-                    PreviewControl previewWindow = child as PreviewControl;
-                    previewWindow.Dispose();
+                    previewControl.Dispose();
                 }
             }
             ModelPreview.Children.Clear();
@@ -220,9 +219,7 @@ namespace ToolBox.ViewGen.UI
         /// </summary>
         private void AddAllViewsButton(object sender, RoutedEventArgs e)
         {
-            StackPanel panel = AvailableViews;
-            StackPanel otherPanel = SelectedViews;
-            TransferToggleButtons(panel, otherPanel, e);
+            TransferToggleButtons(AvailableViews, SelectedViews, e);
         }
 
         /// <summary>
@@ -231,9 +228,7 @@ namespace ToolBox.ViewGen.UI
         /// </summary>
         private void RemoveAllViewsButton(object sender, RoutedEventArgs e)
         {
-            StackPanel panel = SelectedViews;
-            StackPanel otherPanel = AvailableViews;
-            TransferToggleButtons(panel, otherPanel, e);
+            TransferToggleButtons(SelectedViews, AvailableViews, e);
         }
 
         /// <summary>
@@ -266,8 +261,7 @@ namespace ToolBox.ViewGen.UI
             List<ToggleButton> views = new List<ToggleButton>();
             foreach (UIElement i in stackPanel.Children)
             {
-                ToggleButton item = i as ToggleButton;
-                if (item is ToggleButton && item.IsChecked == true)
+                if (i is ToggleButton item && item.IsChecked == true)
                 {
                     views.Add(item);
                 }
