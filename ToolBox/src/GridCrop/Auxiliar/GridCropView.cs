@@ -167,9 +167,9 @@ namespace ToolBox.GridCrop.Auxiliar
 
             // The offset is center to far face, half the crop depth for a centered box. Lines
             // lying outside the box in depth are moved by this to pass through it.
-            XYZ x = back - front;
+            XYZ offset = back - front;
 
-            Transform translationBackFrontLine = Transform.CreateTranslation(x);
+            Transform translationBackFrontLine = Transform.CreateTranslation(offset);
 
             return translationBackFrontLine;
         }

@@ -214,15 +214,15 @@ namespace ToolBox.ViewGen.Auxiliar
         /// Calcula as coordenadas do centro do elemento (Centróide) que será levado em conta nos calculos
         /// da Bounding Box e do trim.
         /// </summary>
-        private XYZ GetBoundingBoxCenter(BoundingBoxXYZ BBox)
+        private XYZ GetBoundingBoxCenter(BoundingBoxXYZ boxXYZ)
         {
-            double minX = BBox.Min.X;
-            double minY = BBox.Min.Y;
-            double minZ = BBox.Min.Z;
+            double minX = boxXYZ.Min.X;
+            double minY = boxXYZ.Min.Y;
+            double minZ = boxXYZ.Min.Z;
 
-            double maxX = BBox.Max.X;
-            double maxY = BBox.Max.Y;
-            double maxZ = BBox.Max.Z;
+            double maxX = boxXYZ.Max.X;
+            double maxY = boxXYZ.Max.Y;
+            double maxZ = boxXYZ.Max.Z;
 
             double centX = (maxX + minX) / 2; //CENTROIDE X
             double centY = (maxY + minY) / 2; //CENTROIDE Y
